@@ -27,4 +27,17 @@ namespace AliV2CR
             set { _checkSignSuccess = value; }
         }
     }
+
+    /// <summary>
+    /// Class name mirrors the JSON key of the query reply.
+    /// </summary>
+    [Serializable]
+    public class alipay_trade_query_response
+    {
+        public string code { get; set; }
+        public string trade_status { get; set; }
+        public string trade_no { get; set; }
+        public decimal receipt_amount { get; set; }
+        public decimal buyer_pay_amount { get; set; }
+    }
 }

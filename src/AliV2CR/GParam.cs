@@ -149,7 +149,7 @@ namespace AliV2CR
         /// One column per public property of T, typed by PropertyType, in GetProperties order. An
         /// empty list gives columns with no rows.
         /// </summary>
-        public static DataTable ToDataTable<T>(List<T> list)
+        public static DataTable ToDataTable<T>(this List<T> list)
         {
             DataTable dt = new DataTable();
 

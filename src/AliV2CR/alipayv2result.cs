@@ -41,4 +41,20 @@ namespace AliV2CR
             set { _checkSignSuccess = value; }
         }
     }
+
+    public class alipay_trade_pay_response
+    {
+        public string code { get; set; }
+        public string msg { get; set; }
+        public string sub_code { get; set; }
+        public string sub_msg { get; set; }
+        public string trade_no { get; set; }
+        public decimal receipt_amount { get; set; }
+        public decimal buyer_pay_amount { get; set; }
+    }
+
+    [Serializable]
+    public class alipay_trade_cancel_response
+    {
+    }
 }
