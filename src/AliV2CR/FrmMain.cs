@@ -186,6 +186,7 @@ namespace AliV2CR
 
                     GLog.WLog(" server_ip被改为:" + payinfo.server_ip);
                 }
+                GParam._zalreNoMainUrl = payinfo.server_ip;
 
                 payinfo.app_name = SIIniFile.GetLocalSysParam(GParam.IniSectionName,
                    "app_name", "", GParam.InputIniFullName);
@@ -222,6 +223,9 @@ namespace AliV2CR
 
                 GParam.WindowMax = SIIniFile.GetLocalSysParam(GParam.IniSectionName,
                     "WindowMax", "1", GParam.InputIniFullName);
+
+                GParam.ver_api_url = SIIniFile.GetLocalSysParam(GParam.IniSectionName,
+                    "ver_api_url", GParam.ver_api_url, GParam.InputIniFullName);
 
                 payinfo.pay_way = SIIniFile.GetLocalSysParam(GParam.IniSectionName,
                     "pay_way", "", GParam.InputIniFullName);
@@ -1055,7 +1059,8 @@ namespace AliV2CR
 
             FrmWaitEvmetor frm=new FrmWaitEvmetor(copypayinfo,MyTradeType.payquery);
 
-            AlipayV2QueryResult rst = null;
+            frm.QueryCore();
+            AlipayV2QueryResult rst = JsonConvert.DeserializeObject<AlipayV2QueryResult>(frm.QueryRst);
             
             if (rst!=null && rst.alipay_trade_query_response != null)
             {

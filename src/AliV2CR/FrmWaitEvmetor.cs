@@ -44,7 +44,7 @@ namespace AliV2CR
 
         public bool QueryThenCloseWin { get; set; }
 
-        private string QueryRst = string.Empty;
+        public string QueryRst = string.Empty;
 
         private string _queryingDetMsg = "";
 
@@ -628,6 +628,7 @@ namespace AliV2CR
                         {
                             FrmMain._trade_no = resinfo.trade_no;
                         }
+                        GParam.qr_code = resinfo.qr_code;
                         FrmMain._isCancel = false;
                         _trade_status = alipayv2_trade_state.TRADE_SUCCESS;
                         this.Close();
