@@ -1,37 +1,58 @@
+using System;
 using System.Drawing;
 using System.Windows.Forms;
 
 namespace AliV2CR
 {
     /// <summary>
-    /// On-screen number keypad of a touch till. Its keys never take the focus, so a click types
-    /// into the focused box as the keyboard would, and its Enter is the Enter key of the window.
+    /// On-screen number keypad of a touch till. Its keys never take the focus: a digit or the
+    /// delete key works on the focused box, and Enter is the Enter key of the window.
     /// </summary>
     public class NumKeyBoard : UserControl
     {
-        private static readonly string[] Keys = { "7", "8", "9", "←", "4", "5", "6", "0", "1", "2", "3", "Enter" };
+        private const int WM_KEYDOWN = 0x100;
+        private const string DeleteKey = "←";
+        private const string EnterKey = "Enter";
+        private static readonly string[] KeyTexts = { "7", "8", "9", DeleteKey, "4", "5", "6", "0", "1", "2", "3", EnterKey };
 
         public NumKeyBoard()
         {
-            for (int i = 0; i < Keys.Length; i++)
+            for (int i = 0; i < KeyTexts.Length; i++)
             {
                 KeyButton key = new KeyButton();
-                key.Text = Keys[i];
+                key.Text = KeyTexts[i];
                 key.Font = new Font("宋体", 14F, FontStyle.Bold);
                 key.Location = new Point(5 + i % 4 * 74, 5 + i / 4 * 52);
                 key.Size = new Size(70, 48);
-                key.Click += (sender, e) => SendKeys.Send(KeyText(((Control)sender).Text));
+                key.Click += Key_Click;
                 Controls.Add(key);
             }
         }
 
-        private static string KeyText(string key)
+        private void Key_Click(object sender, EventArgs e)
         {
-            if (key == "←")
+            string key = ((Control)sender).Text;
+            if (key == EnterKey)
             {
-                return "{BACKSPACE}";
+                // Goes up to the window's key preview, as a pressed Enter key does.
+                Message enter = Message.Create(Handle, WM_KEYDOWN, (IntPtr)Keys.Enter, IntPtr.Zero);
+                ProcessKeyPreview(ref enter);
+                return;
             }
-            return key == "Enter" ? "{ENTER}" : key;
+            TextBoxBase box = FindForm().ActiveControl as TextBoxBase;
+            if (box == null)
+            {
+                return;
+            }
+            if (key == DeleteKey)
+            {
+                if (box.SelectionLength == 0 && box.SelectionStart > 0)
+                {
+                    box.Select(box.SelectionStart - 1, 1);
+                }
+                key = "";
+            }
+            box.SelectedText = key;
         }
 
         private class KeyButton : Button
