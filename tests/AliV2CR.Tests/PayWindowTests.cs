@@ -1,0 +1,65 @@
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace AliV2CR.Tests
+{
+    /// <summary>The pay window as the till starts it: the barcode box and the on-screen keypad.</summary>
+    public class PayWindowTests
+    {
+        public const string Ini = "interface_type=0\nevmetor_pay_store_id=S001\nbranch_no=01\nsoftdog_id=12345678\nWindowMax=0";
+
+        [Fact]
+        public void EnterWithEmptyBarcodeShowsMessageAndSendsNothing()
+        {
+            using (var till = new Till(Ini, "flow_no=1001"))
+            {
+                till.Drive("PayWindowTests.EmptyBarcode", "PAY001[sp]25.00[sp]127.0.0.1");
+                Assert.DoesNotContain("创建交易", till.Log);
+            }
+        }
+
+        static void EmptyBarcode(InApp app)
+        {
+            FrmMain main = app.Window<FrmMain>();
+            Assert.Equal("25.00", InApp.Ui(main, () => InApp.Part<TextBox>(main, "txtAmt").Text));
+            InApp.Press(main, Keys.Enter);
+            TextBox message = InApp.Part<TextBox>(main, "lblMessage");
+            InApp.WaitFor(() => InApp.Ui(main, () => message.Visible), "the message");
+            Assert.Equal("手机条码不能为空！", InApp.Ui(main, () => message.Text));
+            Assert.False(app.IsOpen<FrmWaitEvmetor>());
+        }
+
+        [Fact]
+        public void KeypadTypesIntoBarcodeBoxAndItsEnterPays()
+        {
+            using (var till = new Till(Ini, "flow_no=1002"))
+            {
+                till.Drive("PayWindowTests.Keypad", "PAY001[sp]25.00[sp]127.0.0.1");
+                Assert.Equal("1", till.Result("tradeflag"));
+            }
+        }
+
+        static void Keypad(InApp app)
+        {
+            FrmMain main = app.Window<FrmMain>();
+            Control keypad = InApp.Part<Control>(main, "numKeyBoard1");
+            TextBox barcode = InApp.Part<TextBox>(main, "txtBarCode");
+            InApp.Ui(main, () =>
+            {
+                foreach (char key in "2888888888888888889←")
+                {
+                    foreach (Button button in keypad.Controls)
+                    {
+                        if (button.Text == key.ToString()) InApp.Click(button);
+                    }
+                }
+            });
+            Assert.Equal("288888888888888888", InApp.Ui(main, () => barcode.Text));
+            Assert.True(InApp.Ui(main, () => barcode.Focused));
+            InApp.Ui(main, () => InApp.Click(keypad.Controls[keypad.Controls.Count - 1]));
+            app.WaitForExit();
+        }
+    }
+}
