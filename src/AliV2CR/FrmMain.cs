@@ -1703,7 +1703,7 @@ namespace AliV2CR
                         Process.Start(new ProcessStartInfo()
                         {
                             FileName = GParam._updaterExeFullName, //要执行的程序  
-                            WorkingDirectory = Application.StartupPath + "\\",
+                            WorkingDirectory = Application.StartupPath,
                         });
 
                         Program.RelMutex();

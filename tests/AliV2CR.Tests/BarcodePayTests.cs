@@ -31,7 +31,6 @@ namespace AliV2CR.Tests
         static void ShowsMessageAndEnds(InApp app)
         {
             app.WaitForExit();
-            Console.WriteLine(string.Join("\n", app.Shown));
         }
 
         [Fact]

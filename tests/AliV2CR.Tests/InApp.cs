@@ -61,6 +61,7 @@ namespace AliV2CR.Tests
                     lock (Messages)
                     {
                         Messages.Add((string)boxType.GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
+                        Console.WriteLine("message: " + Messages.Last());
                         answer = Answers.Count > 0 ? Answers.Dequeue() : buttons == MessageBoxButtons.OK ? DialogResult.OK : DialogResult.Yes;
                     }
                     box.BeginInvoke((Action)(() => box.DialogResult = answer));

@@ -14,24 +14,21 @@ namespace AliV2CR.Tests
     /// </summary>
     public sealed class Till : IDisposable
     {
-        static readonly object serverLock = new object();
-        static PayServer.PayServer server;
+        static readonly PayServer.PayServer server;
         public static readonly string Packages = Path.Combine(Path.GetTempPath(), "renrivia-packages-" + Process.GetCurrentProcess().Id);
 
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "renrivia-till-" + Guid.NewGuid().ToString("N"));
         public string Output { get; private set; }
 
+        static Till()
+        {
+            Directory.CreateDirectory(Packages);
+            server = new PayServer.PayServer(Packages);
+            server.Start();
+        }
+
         public Till(params string[] iniLines)
         {
-            lock (serverLock)
-            {
-                if (server == null)
-                {
-                    Directory.CreateDirectory(Packages);
-                    server = new PayServer.PayServer(Packages);
-                    server.Start();
-                }
-            }
             Directory.CreateDirectory(Dir);
             foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory))
             {
