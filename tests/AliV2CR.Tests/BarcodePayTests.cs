@@ -15,11 +15,21 @@ namespace AliV2CR.Tests
         const string Ini = PayWindowTests.Ini;
 
         /// <summary>Scans the code in .barcode into the barcode box and presses Enter.</summary>
-        static void Scan(InApp app, string code)
+        internal static void Scan(InApp app, string code)
         {
             FrmMain main = app.Window<FrmMain>();
             InApp.Ui(main, () => InApp.Part<TextBox>(main, "txtBarCode").Text = code);
             InApp.Press(main, Keys.Enter);
+        }
+
+        /// <summary>Scans the code and returns the message the window then shows.</summary>
+        internal static string MessageAfterScan(InApp app, string code)
+        {
+            Scan(app, code);
+            FrmMain main = app.Window<FrmMain>();
+            TextBox message = InApp.Part<TextBox>(main, "lblMessage");
+            InApp.WaitFor(() => InApp.Ui(main, () => message.Visible), "the message");
+            return InApp.Ui(main, () => message.Text);
         }
 
         static void ScanAndWaitForExit(InApp app)
@@ -143,11 +153,7 @@ namespace AliV2CR.Tests
 
         static void ShortCodeFails(InApp app)
         {
-            Scan(app, "12345");
-            FrmMain main = app.Window<FrmMain>();
-            TextBox message = InApp.Part<TextBox>(main, "lblMessage");
-            InApp.WaitFor(() => InApp.Ui(main, () => message.Visible), "the message");
-            Assert.StartsWith("支付失败:FAIL 付款码无效", InApp.Ui(main, () => message.Text));
+            Assert.StartsWith("支付失败:FAIL 付款码无效", MessageAfterScan(app, "12345"));
             Assert.True(app.IsOpen<FrmMain>());
         }
 

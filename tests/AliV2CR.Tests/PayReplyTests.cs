@@ -2,7 +2,6 @@ using System;
 using System.Net;
 using System.Text;
 using System.Threading;
-using System.Windows.Forms;
 using Xunit;
 
 namespace AliV2CR.Tests
@@ -54,12 +53,7 @@ namespace AliV2CR.Tests
 
         static void PayWithoutServer(InApp app)
         {
-            FrmMain main = app.Window<FrmMain>();
-            InApp.Ui(main, () => InApp.Part<TextBox>(main, "txtBarCode").Text = "288888888888888888");
-            InApp.Press(main, Keys.Enter);
-            TextBox message = InApp.Part<TextBox>(main, "lblMessage");
-            InApp.WaitFor(() => InApp.Ui(main, () => message.Visible), "the message");
-            Assert.Equal("支付失败：无法连接服务器，请检查网络连接！", InApp.Ui(main, () => message.Text));
+            Assert.Equal("支付失败：无法连接服务器，请检查网络连接！", BarcodePayTests.MessageAfterScan(app, "288888888888888888"));
         }
     }
 }

@@ -24,10 +24,7 @@ namespace AliV2CR.Tests
         {
             FrmMain main = app.Window<FrmMain>();
             Assert.Equal("25.00", InApp.Ui(main, () => InApp.Part<TextBox>(main, "txtAmt").Text));
-            InApp.Press(main, Keys.Enter);
-            TextBox message = InApp.Part<TextBox>(main, "lblMessage");
-            InApp.WaitFor(() => InApp.Ui(main, () => message.Visible), "the message");
-            Assert.Equal("手机条码不能为空！", InApp.Ui(main, () => message.Text));
+            Assert.Equal("手机条码不能为空！", BarcodePayTests.MessageAfterScan(app, ""));
             Assert.False(app.IsOpen<FrmWaitEvmetor>());
         }
 
