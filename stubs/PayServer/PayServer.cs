@@ -41,7 +41,6 @@ namespace PayServer
         readonly Dictionary<string, Order> orders = new Dictionary<string, Order>();
         readonly HashSet<string> refundNos = new HashSet<string>();
         readonly string packagesDir;
-        readonly List<HttpListener> listeners = new List<HttpListener>();
         int tradeCount;
 
         [DllImport("LibBarcodePay2.dll")]
@@ -65,17 +64,11 @@ namespace PayServer
             Listen("http://127.0.0.1:18110/", VersionServer);
         }
 
-        public void Stop()
-        {
-            listeners.ForEach(l => l.Close());
-        }
-
         void Listen(string prefix, Func<HttpListenerContext, object> answer)
         {
             var listener = new HttpListener();
             listener.Prefixes.Add(prefix);
             listener.Start();
-            listeners.Add(listener);
             new Thread(() =>
             {
                 while (listener.IsListening)

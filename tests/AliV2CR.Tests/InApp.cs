@@ -34,8 +34,8 @@ namespace AliV2CR.Tests
             return code;
         }
 
-        public readonly List<string> Messages = new List<string>();
-        public readonly Queue<DialogResult> Answers = new Queue<DialogResult>();
+        readonly List<string> Messages = new List<string>();
+        readonly Queue<DialogResult> Answers = new Queue<DialogResult>();
         readonly Thread program;
 
         InApp(string arg)
