@@ -13,17 +13,22 @@ namespace AliV2CR
         private const int WM_KEYDOWN = 0x100;
         private const string DeleteKey = "←";
         private const string EnterKey = "Enter";
-        private static readonly string[] KeyTexts = { "7", "8", "9", DeleteKey, "4", "5", "6", "0", "1", "2", "3", EnterKey };
+        // Five keys a row; null leaves the cell free for the window's cancel picture.
+        private static readonly string[] KeyTexts = { "1", "2", "3", "4", "5", "6", "7", "8", "9", null, "0", DeleteKey, EnterKey };
 
         public NumKeyBoard()
         {
             for (int i = 0; i < KeyTexts.Length; i++)
             {
+                if (KeyTexts[i] == null)
+                {
+                    continue;
+                }
                 KeyButton key = new KeyButton();
                 key.Text = KeyTexts[i];
                 key.Font = new Font("宋体", 14F, FontStyle.Bold);
-                key.Location = new Point(5 + i % 4 * 74, 5 + i / 4 * 52);
-                key.Size = new Size(70, 48);
+                key.Location = new Point(5 + i % 5 * 60, 5 + i / 5 * 52);
+                key.Size = new Size(56, 48);
                 key.Click += Key_Click;
                 Controls.Add(key);
             }

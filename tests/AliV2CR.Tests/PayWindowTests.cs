@@ -1,3 +1,5 @@
+using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
@@ -43,6 +45,11 @@ namespace AliV2CR.Tests
             FrmMain main = app.Window<FrmMain>();
             Control keypad = InApp.Part<Control>(main, "numKeyBoard1");
             TextBox barcode = InApp.Part<TextBox>(main, "txtBarCode");
+            Control cancel = InApp.Part<Control>(main, "pbxCancel");
+            string underCancel = InApp.Ui(main, () => string.Join(" ", keypad.Controls.Cast<Control>()
+                .Where(key => new Rectangle(key.Left + keypad.Left, key.Top + keypad.Top, key.Width, key.Height).IntersectsWith(cancel.Bounds))
+                .Select(key => key.Text)));
+            Assert.Equal("", underCancel);
             InApp.Ui(main, () =>
             {
                 foreach (char key in "2888888888888888889←")
