@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
-using System.Net;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -14,7 +12,7 @@ namespace AliV2CR.Tests
     {
         const string Ini = PayWindowTests.Ini;
 
-        /// <summary>Scans the code in .barcode into the barcode box and presses Enter.</summary>
+        /// <summary>Scans the code into the barcode box and presses Enter.</summary>
         internal static void Scan(InApp app, string code)
         {
             FrmMain main = app.Window<FrmMain>();

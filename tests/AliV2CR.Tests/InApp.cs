@@ -148,11 +148,5 @@ namespace AliV2CR.Tests
         {
             Assert.True(program.Join(seconds * 1000), "the program did not end; messages: " + string.Join(" | ", Shown));
         }
-
-        /// <summary>The outcome the program wrote for the till.</summary>
-        public static string Result(string key)
-        {
-            return SIIniFile.GetLocalSysParam("ZalreNo", key, "", GParam.ResultIniFullName);
-        }
     }
 }
