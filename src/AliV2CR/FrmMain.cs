@@ -84,8 +84,8 @@ namespace AliV2CR
             }
 
             this.StartPosition = FormStartPosition.Manual;
-            this.Left = int.Parse(((decimal)(Screen.PrimaryScreen.WorkingArea.Width - this.Width) / 2).ToString("N0"));
-            this.Top = int.Parse(((decimal)(Screen.PrimaryScreen.WorkingArea.Height - this.Height) / 2).ToString("N0"));
+            this.Left = int.Parse(((decimal)(Screen.PrimaryScreen.WorkingArea.Width - this.Width) / 2).ToString("F0"));
+            this.Top = int.Parse(((decimal)(Screen.PrimaryScreen.WorkingArea.Height - this.Height) / 2).ToString("F0"));
         }
 
         private void FrmMain_Load(object sender, EventArgs e)
@@ -544,8 +544,8 @@ namespace AliV2CR
 
                     int formWth = this.Width;
                     int formHgt = this.Height;
-                    int newWth = int.Parse(((decimal)(formWth - pnlMain.Width) / 2).ToString("N0"));
-                    int newHgt = int.Parse(((decimal)(formHgt - pnlMain.Height) / 2).ToString("N0"));
+                    int newWth = int.Parse(((decimal)(formWth - pnlMain.Width) / 2).ToString("F0"));
+                    int newHgt = int.Parse(((decimal)(formHgt - pnlMain.Height) / 2).ToString("F0"));
 
                     pnlMain.Location = new Point(newWth, newHgt);
                 }

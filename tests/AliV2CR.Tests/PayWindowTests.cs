@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -28,6 +29,33 @@ namespace AliV2CR.Tests
             Assert.Equal("25.00", InApp.Ui(main, () => InApp.Part<TextBox>(main, "txtAmt").Text));
             Assert.Equal("手机条码不能为空！", BarcodePayTests.MessageAfterScan(app, ""));
             Assert.False(app.IsOpen<FrmWaitEvmetor>());
+        }
+
+        [Fact]
+        public void WindowOpensCentredOnAWideScreen()
+        {
+            var screen = new ProcessStartInfo("Xvfb", "-displayfd 1 -screen 0 2560x1440x24") { UseShellExecute = false, RedirectStandardOutput = true };
+            using (Process xvfb = Process.Start(screen))
+            using (var till = new Till(Ini, "flow_no=1003"))
+            {
+                till.Display = ":" + xvfb.StandardOutput.ReadLine();
+                try
+                {
+                    till.Drive("PayWindowTests.Centred", "PAY001[sp]25.00[sp]127.0.0.1");
+                }
+                finally
+                {
+                    xvfb.Kill();
+                }
+            }
+        }
+
+        static void Centred(InApp app)
+        {
+            FrmMain main = app.Window<FrmMain>();
+            Assert.Equal((2560 - 390) / 2, InApp.Ui(main, () => main.Left));
+            InApp.Press(main, Keys.Escape);
+            app.WaitForExit();
         }
 
         [Fact]

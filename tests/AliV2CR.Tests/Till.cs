@@ -19,6 +19,8 @@ namespace AliV2CR.Tests
 
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "renrivia-till-" + Guid.NewGuid().ToString("N"));
         public string Output { get; private set; }
+        /// <summary>The X display the program is started on; the tests' own one when null.</summary>
+        public string Display;
 
         static Till()
         {
@@ -83,6 +85,10 @@ namespace AliV2CR.Tests
                 RedirectStandardError = true
             };
             info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            if (Display != null)
+            {
+                info.EnvironmentVariables["DISPLAY"] = Display;
+            }
             var output = new StringBuilder();
             using (Process p = Process.Start(info))
             {
