@@ -582,6 +582,7 @@ namespace AliV2CR
                             return;
                         }
 
+                        isBusy = true;
                         btnOk_Click(sender, e);
                         isBusy = false;
                     }
@@ -645,7 +646,6 @@ namespace AliV2CR
        
         private void btnOk_Click(object sender, EventArgs e)
         {
-            isBusy = true;
             lblMessage.Visible = false;
             GParam._curPayCliOperType = PayClientOperType.Common;
             GParam.isLastOrderQuery = false;

@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using System.IO;
+using System.Windows.Forms;
 using Xunit;
 
 namespace AliV2CR.Tests
@@ -50,6 +51,26 @@ namespace AliV2CR.Tests
                 till.Drive("BarcodePayTests.ShowsMessageAndEnds", Arg);
                 Assert.Contains(message, till.Output);
             }
+        }
+
+        [Fact]
+        public void RefundOfNothingIsRefusedAndEscStillLeaves()
+        {
+            using (var till = new Till(Ini, "flow_no=4009", "interface_type=1", "out_trade_no=REFUND-4009", "refund_amount=0.00", "pay_way=ALI"))
+            {
+                till.Drive("TillCallTests.EscAfterRefusedRefund", Arg);
+                Assert.Equal("0", till.Result("tradeflag"));
+            }
+        }
+
+        static void EscAfterRefusedRefund(InApp app)
+        {
+            FrmMain main = app.Window<FrmMain>();
+            TextBox message = InApp.Part<TextBox>(main, "lblMessage");
+            InApp.WaitFor(() => InApp.Ui(main, () => message.Visible), "the message");
+            Assert.Equal("退货付款金额不能大于等于0", InApp.Ui(main, () => message.Text));
+            InApp.Press(main, Keys.Escape);
+            app.WaitForExit();
         }
 
         [Fact]
