@@ -175,27 +175,25 @@ namespace AliV2CR
             //打开上次下载的文件或新建文件
             HttpWebRequest Myrq = (HttpWebRequest)HttpWebRequest.Create(URL);
             Myrq.Method = "GET";
-            HttpWebResponse myrp = (HttpWebResponse)Myrq.GetResponse();
-            long totalBytes = myrp.ContentLength;
-            Stream st = myrp.GetResponseStream();
-            // OpenOrCreate does not truncate, so a shorter download over an existing longer file
-            // leaves the old trailing bytes.
-            Stream so = new FileStream(FileFullName, FileMode.OpenOrCreate, FileAccess.Write);
-            long totalDownloadedByte = 0;
-            byte[] by = new byte[1024];
-            int osize = st.Read(by, 0, (int)by.Length);
-            while (osize > 0)
+            using (HttpWebResponse myrp = (HttpWebResponse)Myrq.GetResponse())
+            using (Stream st = myrp.GetResponseStream())
+            using (Stream so = new FileStream(FileFullName, FileMode.Create, FileAccess.Write))
             {
-                totalDownloadedByte = osize + totalDownloadedByte;
-                // DoEvents keeps the form responsive but lets other UI events run re-entrantly
-                // during the download.
-                System.Windows.Forms.Application.DoEvents();
-                so.Write(by, 0, osize);
-                so.Flush();
-                osize = st.Read(by, 0, (int)by.Length);
+                long totalBytes = myrp.ContentLength;
+                long totalDownloadedByte = 0;
+                byte[] by = new byte[1024];
+                int osize = st.Read(by, 0, (int)by.Length);
+                while (osize > 0)
+                {
+                    totalDownloadedByte = osize + totalDownloadedByte;
+                    // DoEvents keeps the form responsive but lets other UI events run re-entrantly
+                    // during the download.
+                    System.Windows.Forms.Application.DoEvents();
+                    so.Write(by, 0, osize);
+                    so.Flush();
+                    osize = st.Read(by, 0, (int)by.Length);
+                }
             }
-            so.Close();
-            st.Close();
             // Adds a fixed half-second pause before returning.
             System.Threading.Thread.Sleep(500);
         }

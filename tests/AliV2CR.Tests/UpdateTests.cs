@@ -82,6 +82,17 @@ namespace AliV2CR.Tests
         }
 
         [Fact]
+        public void DownloadReplacesALongerFileOfTheSameName()
+        {
+            Packages("9.9.9.9");
+            string file = Path.Combine(Path.GetTempPath(), "renrivia-download-" + Guid.NewGuid().ToString("N"));
+            File.WriteAllBytes(file, new byte[4096]);
+            MU.DownLoadFile("http://127.0.0.1:18110/Version/Download/RenriVia_9.9.9.9.zip", file);
+            Assert.Equal(File.ReadAllBytes(Path.Combine(Till.Packages, "RenriVia_9.9.9.9.zip")), File.ReadAllBytes(file));
+            File.Delete(file);
+        }
+
+        [Fact]
         public void UnZipPutsEntriesFlatIntoTheFolderAndSkipsEntriesLeavingIt()
         {
             string dir = Path.Combine(Path.GetTempPath(), "renrivia-unzip-" + Guid.NewGuid().ToString("N"));
