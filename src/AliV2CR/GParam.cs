@@ -146,8 +146,9 @@ namespace AliV2CR
     public static class DataTableExtensions
     {
         /// <summary>
-        /// One column per public property of T, typed by PropertyType, in GetProperties order. An
-        /// empty list gives columns with no rows.
+        /// One column per public property of T, typed by PropertyType (a nullable one by its
+        /// underlying type, with null as DBNull), in GetProperties order. An empty list gives
+        /// columns with no rows.
         /// </summary>
         public static DataTable ToDataTable<T>(this List<T> list)
         {
@@ -157,12 +158,12 @@ namespace AliV2CR
 
             Type type = typeof(T);
             // Columns come from T, not from the runtime type of each item.
-            Array.ForEach<PropertyInfo>(type.GetProperties(), p => { pList.Add(p); dt.Columns.Add(p.Name, p.PropertyType); });
+            Array.ForEach<PropertyInfo>(type.GetProperties(), p => { pList.Add(p); dt.Columns.Add(p.Name, Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType); });
 
             foreach (var item in list)
             {
                 DataRow dr = dt.NewRow();
-                pList.ForEach(p => { dr[p.Name] = p.GetValue(item, null); });
+                pList.ForEach(p => { dr[p.Name] = p.GetValue(item, null) ?? DBNull.Value; });
                 dt.Rows.Add(dr);
             }
             return dt;

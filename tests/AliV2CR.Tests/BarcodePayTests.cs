@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Data;
 using System.IO;
 using System.Text;
 using System.Threading;
@@ -204,6 +206,19 @@ namespace AliV2CR.Tests
             InApp.Ui(main, () => grid.CurrentCell = grid.Rows[1].Cells["col_out_trade_no"]);
             InApp.Press(main, Keys.Enter);
             app.WaitForExit();
+        }
+
+        class TimedOrder
+        {
+            public DateTime? order_time { get; set; }
+        }
+
+        [Fact]
+        public void OrderListTakesNullableProperties()
+        {
+            DataTable table = new List<TimedOrder> { new TimedOrder { order_time = DateTime.Today }, new TimedOrder() }.ToDataTable();
+            Assert.Equal(DateTime.Today, table.Rows[0]["order_time"]);
+            Assert.Equal(DBNull.Value, table.Rows[1]["order_time"]);
         }
 
         [Fact]
