@@ -74,9 +74,8 @@ namespace ZalreNo
         {
             try
             {
-                // Parses with the current culture. A null string converts to DateTime.MinValue, so
-                // it returns true.
-                DateTime dtName = Convert.ToDateTime(timeValue);
+                // Parses with the current culture. A null string throws, so it returns false.
+                DateTime dtName = DateTime.Parse(timeValue);
                 return true;
             }
             catch
