@@ -85,8 +85,9 @@ namespace ZalreNo
         }
 
         /// <summary>
-        /// Extracts files flat into ZipedFolder. A missing archive is a silent no-op. Directory
-        /// entries are skipped, so an entry under a nonexistent subfolder fails and is dropped.
+        /// Extracts files into ZipedFolder, creating the subfolders of their names. A missing
+        /// archive is a silent no-op. Directory entries are skipped. An entry that fails to
+        /// extract ends the extraction with its error.
         /// </summary>
         public static void UnZip(string FileToUpZip, string ZipedFolder)
         {
@@ -114,8 +115,6 @@ namespace ZalreNo
                 s= new ZipInputStream(File.OpenRead(FileToUpZip));
                 while ((theEntry = s.GetNextEntry())!=null)
                 {
-                    // A failing entry is skipped silently, and extraction goes on with the next
-                    // one.
                     try
                     {
                         if (theEntry.Name != string.Empty)
@@ -147,6 +146,7 @@ namespace ZalreNo
                                     // overwrite the file.
                                     File.SetAttributes(fileName, FileAttributes.Normal);
                                 }
+                                Directory.CreateDirectory(Path.GetDirectoryName(fileName));
                                 streamWriter = File.Create(fileName);
 
                                 int size = 2048;
@@ -172,6 +172,7 @@ namespace ZalreNo
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
                 }//while end
             }

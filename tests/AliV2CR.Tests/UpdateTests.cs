@@ -93,14 +93,14 @@ namespace AliV2CR.Tests
         }
 
         [Fact]
-        public void UnZipPutsEntriesFlatIntoTheFolderAndSkipsEntriesLeavingIt()
+        public void UnZipPutsEntriesIntoTheFolderAndSkipsEntriesLeavingIt()
         {
             string dir = Path.Combine(Path.GetTempPath(), "renrivia-unzip-" + Guid.NewGuid().ToString("N"));
             string zipFile = Path.Combine(dir, "p.zip");
             Directory.CreateDirectory(dir);
             using (var zip = ZipFile.Open(zipFile, ZipArchiveMode.Create))
             {
-                foreach (string entry in new[] { "pkg\\a.txt", "../evil.txt" })
+                foreach (string entry in new[] { "pkg\\a.txt", "../evil.txt", "lib/sub/b.txt" })
                 {
                     using (Stream stream = zip.CreateEntry(entry).Open())
                     {
@@ -110,6 +110,7 @@ namespace AliV2CR.Tests
             }
             SICommonFun.UnZip(zipFile, Path.Combine(dir, "out"));
             Assert.Equal("A", File.ReadAllText(Path.Combine(dir, "out", "a.txt")));
+            Assert.Equal("A", File.ReadAllText(Path.Combine(dir, "out", "lib", "sub", "b.txt")));
             Assert.False(File.Exists(Path.Combine(dir, "evil.txt")));
             Directory.Delete(dir, true);
         }
