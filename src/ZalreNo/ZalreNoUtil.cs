@@ -7,6 +7,9 @@ namespace ZalreNo
 {
     public class ZalreNoUtil
     {
+        // One generator for all calls, so numbers made within the same clock tick still differ.
+        private static readonly Random rdm = new Random();
+
         //2014-1-2 16:28:43 生成out_trade_no
         //思迅支付标识(ZalreNoId后8位)+年月日时分秒+随机数
         public static string MakeOutTradeNo(string zalreNoId)
@@ -22,12 +25,10 @@ namespace ZalreNo
             // number when RandomNoLen is 3.
             string dtStr = DateTime.Now.ToString("yyMMddHHmmss");
             string rdomNo = string.Empty;
-            Random rdm = new Random();
 
             for (int i = 1; i <= GParam._randomNoLen; i++)
             {
-                // Each digit is 0 to 8, because Next(9) never returns 9.
-                rdomNo += rdm.Next(9);
+                rdomNo += rdm.Next(10);
             }
             string outTradeNo = zalreNoId + dtStr + rdomNo;
 
