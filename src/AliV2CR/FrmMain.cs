@@ -1364,6 +1364,7 @@ namespace AliV2CR
                 return;
             }
 
+            _checkUpdating = true;
             txtBarCode.Enabled = false;
             lblCheckUpdate.Enabled = false;
             bwCheckNew.RunWorkerAsync();
@@ -1371,7 +1372,6 @@ namespace AliV2CR
 
         private void bwCheckNew_DoWork(object sender, DoWorkEventArgs e)
         {
-            _checkUpdating = true;
             GLog.WUpdateLog("------------------------------------------");
             ChangeLblMsg("正在检测是否有新版本");
 
