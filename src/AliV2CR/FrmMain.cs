@@ -962,7 +962,7 @@ namespace AliV2CR
 
                 GLog.WLog("fFullName;" + fFullname);
 
-                System.IO.FileStream stream = new FileStream(fFullname, FileMode.OpenOrCreate, FileAccess.Write);
+                System.IO.FileStream stream = new FileStream(fFullname, FileMode.Create, FileAccess.Write);
 
                 image.Save(stream, System.Drawing.Imaging.ImageFormat.Jpeg); 
 
