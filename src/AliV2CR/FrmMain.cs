@@ -1040,7 +1040,7 @@ namespace AliV2CR
 
             for (int i = 1; i <= GParam.RandomNoLen; i++)
             {
-                codeTmpSingleNo += r.Next(9);
+                codeTmpSingleNo += r.Next(10);
             }
             string codeTmpPart1 = codeTmpAllotNo + payinfo.branch_no + codeTmpPathNo + codeTmpSingleNo;
 
