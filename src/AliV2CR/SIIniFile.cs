@@ -10,7 +10,7 @@ namespace AliV2CR
     {
         //ini方法声明，依赖kernel32.dll
         [DllImport("kernel32")]
-        private static extern long WritePrivateProfileString(string strSection,
+        private static extern int WritePrivateProfileString(string strSection,
                                                              string strKey,
                                                              string strVal,
                                                              string strFilePath);

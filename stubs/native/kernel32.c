@@ -93,8 +93,8 @@ int GetPrivateProfileString(const char *section, const char *key, const char *de
     return n;
 }
 
-long WritePrivateProfileString(const char *section, const char *key, const char *value,
-                               const char *path)
+int WritePrivateProfileString(const char *section, const char *key, const char *value,
+                              const char *path)
 {
     const char *lb, *le, *vb, *ve, *se;
     if (!section || !key || !path) return 0;
@@ -115,7 +115,7 @@ long WritePrivateProfileString(const char *section, const char *key, const char 
                 len && text[len - 1] != '\n' ? "\n" : "", section, key, value);
     }
     FILE *f = fopen(path, "wb");
-    long ok = 0;
+    int ok = 0;
     if (f) {
         fwrite(text, 1, cut_b - text, f);
         fputs(line, f);
