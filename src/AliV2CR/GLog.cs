@@ -31,12 +31,11 @@ namespace AliV2CR
                         Directory.CreateDirectory(fdir);
 
                     //写日志文件
-                    FileStream fs = new FileStream(log_dir, FileMode.Append, FileAccess.Write);
-                    StreamWriter sw = new StreamWriter(fs);
-                    sw.WriteLine(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " " + strLog);
-
-                    sw.Close();
-                    fs.Close();
+                    using (FileStream fs = new FileStream(log_dir, FileMode.Append, FileAccess.Write))
+                    using (StreamWriter sw = new StreamWriter(fs))
+                    {
+                        sw.WriteLine(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " " + strLog);
+                    }
                 }
                 catch { }
             }
@@ -57,12 +56,11 @@ namespace AliV2CR
                         Directory.CreateDirectory(fdir);
 
                     //写日志文件
-                    FileStream fs = new FileStream(log_dir, FileMode.Append, FileAccess.Write);
-                    StreamWriter sw = new StreamWriter(fs);
-                    sw.WriteLine(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " " + strLog);
-
-                    sw.Close();
-                    fs.Close();
+                    using (FileStream fs = new FileStream(log_dir, FileMode.Append, FileAccess.Write))
+                    using (StreamWriter sw = new StreamWriter(fs))
+                    {
+                        sw.WriteLine(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " " + strLog);
+                    }
                 }
                 catch { }
             }
