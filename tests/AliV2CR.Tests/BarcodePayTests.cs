@@ -26,6 +26,12 @@ namespace AliV2CR.Tests
         internal static string MessageAfterScan(InApp app, string code)
         {
             Scan(app, code);
+            return Message(app);
+        }
+
+        /// <summary>Waits for the window's message and returns it.</summary>
+        internal static string Message(InApp app)
+        {
             FrmMain main = app.Window<FrmMain>();
             TextBox message = InApp.Part<TextBox>(main, "lblMessage");
             InApp.WaitFor(() => InApp.Ui(main, () => message.Visible), "the message");

@@ -65,11 +65,8 @@ namespace AliV2CR.Tests
 
         static void EscAfterRefusedRefund(InApp app)
         {
-            FrmMain main = app.Window<FrmMain>();
-            TextBox message = InApp.Part<TextBox>(main, "lblMessage");
-            InApp.WaitFor(() => InApp.Ui(main, () => message.Visible), "the message");
-            Assert.Equal("退货付款金额不能大于等于0", InApp.Ui(main, () => message.Text));
-            InApp.Press(main, Keys.Escape);
+            Assert.Equal("退货付款金额不能大于等于0", BarcodePayTests.Message(app));
+            InApp.Press(app.Window<FrmMain>(), Keys.Escape);
             app.WaitForExit();
         }
 
