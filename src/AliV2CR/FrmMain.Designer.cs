@@ -139,7 +139,7 @@ namespace AliV2CR
             this.pbxCancel.Size = new System.Drawing.Size(59, 53);
             this.pbxCancel.TabIndex = 23;
             this.pbxCancel.TabStop = false;
-            this.pbxCancel.Click += new System.EventHandler(this.pictureBox1_Click);
+            this.pbxCancel.Click += new System.EventHandler(this.pbxCancel_Click);
             // 
             // label2
             // 

@@ -816,7 +816,7 @@ namespace AliV2CR
             }
         }
 
-        private void pictureBox1_Click(object sender, EventArgs e)
+        private void pbxCancel_Click(object sender, EventArgs e)
         {
             btnEsc_Click(sender, e);
         }

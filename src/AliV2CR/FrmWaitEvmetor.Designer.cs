@@ -145,9 +145,9 @@ namespace AliV2CR
             this.Name = "FrmWaitEvmetor";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "支付宝";
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FrmWaitWx_FormClosing);
-            this.Load += new System.EventHandler(this.FrmInitData_Load);
-            this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.FrmWait_KeyDown);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FrmWaitEvmetor_FormClosing);
+            this.Load += new System.EventHandler(this.FrmWaitEvmetor_Load);
+            this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.FrmWaitEvmetor_KeyDown);
             this.pnlMain.ResumeLayout(false);
             this.pnlMain.PerformLayout();
             this.ResumeLayout(false);

@@ -68,7 +68,7 @@ namespace AliV2CR
         }
 
         private string strRst;
-        private void FrmInitData_Load(object sender, EventArgs e)
+        private void FrmWaitEvmetor_Load(object sender, EventArgs e)
         {
             if (!string.IsNullOrEmpty(GParam.WindowMax) && GParam.WindowMax == "1")
             {
@@ -195,7 +195,7 @@ namespace AliV2CR
         /// Esc and Alt+F4 are swallowed, with KeyPreview on, so the dialog can only be left through
         /// its buttons or a result.
         /// </summary>
-        private void FrmWait_KeyDown(object sender, KeyEventArgs e)
+        private void FrmWaitEvmetor_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Escape)
             {
@@ -492,7 +492,7 @@ namespace AliV2CR
         }
         #endregion
 
-        private void FrmWaitWx_FormClosing(object sender, FormClosingEventArgs e)
+        private void FrmWaitEvmetor_FormClosing(object sender, FormClosingEventArgs e)
         {
             try
             {
@@ -500,7 +500,7 @@ namespace AliV2CR
             }
             catch (Exception ex)
             {
-                GLog.WLog("FrmWaitWx_FormClosing ex:" + ex.Message);
+                GLog.WLog("FrmWaitEvmetor_FormClosing ex:" + ex.Message);
             }
         }
 
