@@ -589,7 +589,7 @@ namespace AliV2CR
                     else
                     {
                         //2015-05-02 手工查询订单 回车处理
-                        CheckOder();
+                        CheckOrder();
 
                         if (dgvMain.Focused && dgvMain.Rows.Count > 0 && dgvMain.CurrentRow.Index!=dgvMain.Rows.Count-1)
                         {
@@ -836,12 +836,12 @@ namespace AliV2CR
                     string tmpDestTimeStmp = System.DateTime.Now.ToString("HHmmssfff");
                     SIIniFile.SetLocalSysParam(GParam.IniSectionName, "checkTime", tmpDestTimeStmp, GParam.ResultIniFullName);
 
-                    string tmpSurceTimeStmp= SIIniFile.GetLocalSysParam(GParam.IniSectionName, "checkTime", "", GParam.ResultIniFullName);
+                    string tmpSourceTimeStmp= SIIniFile.GetLocalSysParam(GParam.IniSectionName, "checkTime", "", GParam.ResultIniFullName);
 
-                    if (tmpDestTimeStmp != tmpSurceTimeStmp)
+                    if (tmpDestTimeStmp != tmpSourceTimeStmp)
                     {
                         string errstr = "写入的时间点:" 
-                            + tmpDestTimeStmp + "和读出来的时间点：" + tmpSurceTimeStmp + "不一致."
+                            + tmpDestTimeStmp + "和读出来的时间点：" + tmpSourceTimeStmp + "不一致."
                             + "可能文件是只读的，请手动删除文件：" + GParam.ResultIniFullName;
 
                         GLog.WLog(errstr);
@@ -1291,7 +1291,7 @@ namespace AliV2CR
         /// <summary>
         /// 执行核销动作
         /// </summary>
-        private void CheckOder()
+        private void CheckOrder()
         {
             GParam._curPayCliOperType = PayClientOperType.QueryOrder;
 
@@ -1774,7 +1774,7 @@ namespace AliV2CR
 
         private void btnCheckOrder_Click(object sender, EventArgs e)
         {
-            CheckOder();
+            CheckOrder();
         }
     }
 }

@@ -434,7 +434,7 @@ namespace AliV2CR
         /// <summary>
         /// Each run queries once and then bwQuery_RunWorkerCompleted starts the next one. That
         /// makes a polling loop of about one query every 5 s plus the request time. It ends only
-        /// when QueryRstPorc closes the form, or on _exit, _stopQueryBw or QueryThenCloseWin.
+        /// when QueryRstProc closes the form, or on _exit, _stopQueryBw or QueryThenCloseWin.
         /// </summary>
         private void bwQuery_DoWork(object sender, DoWorkEventArgs e)
         {
@@ -452,7 +452,7 @@ namespace AliV2CR
 
         private void bwQuery_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // An exception here leaves _queryretinfo null. QueryRstPorc then returns false, so the
+            // An exception here leaves _queryretinfo null. QueryRstProc then returns false, so the
             // loop carries on and tries again next round.
             if (e.Error != null)
             {
@@ -462,7 +462,7 @@ namespace AliV2CR
             var retinfo = _queryretinfo;
             // A definite result has already closed the form, so the flags below are only checked
             // while the trade is still pending or unknown.
-            if (QueryRstPorc(retinfo) == true)
+            if (QueryRstProc(retinfo) == true)
             {
                 return;
             }
@@ -802,7 +802,7 @@ namespace AliV2CR
             {
                 GLog.WLog("btnOK_Click:" + MU.GED(ex));
             }
-            if (QueryRstPorc(retinfo) == true)
+            if (QueryRstProc(retinfo) == true)
             {
                 return;
             }
@@ -835,7 +835,7 @@ namespace AliV2CR
         /// or query-order operation. It returns false while the buyer is still paying, on any other
         /// status outside those modes, and on a null reply, so the caller keeps polling.
         /// </summary>
-        private bool QueryRstPorc(ZalreNoRetInfo retinfo)
+        private bool QueryRstProc(ZalreNoRetInfo retinfo)
         {
             string strTradeStatus = "";
             if (retinfo != null)

@@ -19,12 +19,12 @@ namespace AliV2CR
         [STAThread]
         static void Main(string[] args)
         {
-            string MutexOwenerName = "RenriVia";
-            string onlyOneRunMsg = "思迅支付服务已开启，进程为" + MutexOwenerName + "！";
+            string MutexOwnerName = "RenriVia";
+            string onlyOneRunMsg = "思迅支付服务已开启，进程为" + MutexOwnerName + "！";
             bool createMutexNew;
             // initiallyOwned is true, so on success this thread holds the mutex until RelMutex
             // releases it on exit.
-            appMutex = new Mutex(true, MutexOwenerName, out createMutexNew);
+            appMutex = new Mutex(true, MutexOwnerName, out createMutexNew);
             // Another instance already owns the name: drop the handle without releasing, since
             // this process never acquired it.
             if (!createMutexNew)

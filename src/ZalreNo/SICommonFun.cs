@@ -85,25 +85,25 @@ namespace ZalreNo
         }
 
         /// <summary>
-        /// Extracts files into ZipedFolder, creating the subfolders of their names. A missing
+        /// Extracts files into UnZipFolder, creating the subfolders of their names. A missing
         /// archive is a silent no-op. Directory entries are skipped. An entry that fails to
         /// extract ends the extraction with its error.
         /// </summary>
-        public static void UnZip(string FileToUpZip, string ZipedFolder)
+        public static void UnZip(string FileToUnZip, string UnZipFolder)
         {
-            if (!File.Exists(FileToUpZip))
+            if (!File.Exists(FileToUnZip))
             {
                 return;
             }
-            if (!Directory.Exists(ZipedFolder))
+            if (!Directory.Exists(UnZipFolder))
             {
-                Directory.CreateDirectory(ZipedFolder);
+                Directory.CreateDirectory(UnZipFolder);
             }
             ZipInputStream s = null;
             ZipEntry theEntry= null;
             string fileName;
             FileStream streamWriter = null;
-            string baseDir = Path.GetFullPath(ZipedFolder);
+            string baseDir = Path.GetFullPath(UnZipFolder);
             // The trailing separator stops a sibling such as "out2" from passing the prefix test
             // for "out".
             if (!baseDir.EndsWith(Path.DirectorySeparatorChar.ToString()))
@@ -112,7 +112,7 @@ namespace ZalreNo
             }
             try
             {
-                s= new ZipInputStream(File.OpenRead(FileToUpZip));
+                s= new ZipInputStream(File.OpenRead(FileToUnZip));
                 while ((theEntry = s.GetNextEntry())!=null)
                 {
                     try
@@ -133,7 +133,7 @@ namespace ZalreNo
                                 {
                                     enName = theEntry.Name.Substring(index + 1);
                                 }
-                                fileName = Path.GetFullPath(Path.Combine(ZipedFolder, enName));
+                                fileName = Path.GetFullPath(Path.Combine(UnZipFolder, enName));
                                 // Entries that resolve outside the target folder, such as "..\x",
                                 // are skipped.
                                 if (!fileName.StartsWith(baseDir, StringComparison.OrdinalIgnoreCase))
