@@ -73,13 +73,11 @@ namespace AliV2CR
             if (!string.IsNullOrEmpty(GParam.WindowMax) && GParam.WindowMax == "1")
             {
                 this.WindowState = FormWindowState.Maximized;
-                int x, y;
-                // Dividing by decimal 2.0 and formatting with F0 rounds the centring offset
-                // instead of truncating it. For example, (1024 - 455) / 2 = 284.5 becomes 284,
-                // because decimal formatting rounds half to even.
-                decimal dx = (this.Width - pnlMain.Width) / (decimal)2.0;
-                x = int.Parse(dx.ToString("F0"));
-                y = int.Parse(((this.Height - pnlMain.Height) / (decimal)2.0).ToString("F0"));
+                // Dividing by decimal 2 and formatting with F0 rounds the centring offset
+                // instead of truncating it. For example, (1024 - 455) / 2 = 284.5 becomes 285,
+                // because decimal formatting rounds half away from zero.
+                int x = int.Parse(((this.Width - pnlMain.Width) / 2m).ToString("F0"));
+                int y = int.Parse(((this.Height - pnlMain.Height) / 2m).ToString("F0"));
                 this.pnlMain.Location = new Point(x, y);
             }
 

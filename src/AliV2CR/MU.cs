@@ -182,7 +182,7 @@ namespace AliV2CR
                 long totalBytes = myrp.ContentLength;
                 long totalDownloadedByte = 0;
                 byte[] by = new byte[1024];
-                int osize = st.Read(by, 0, (int)by.Length);
+                int osize = st.Read(by, 0, by.Length);
                 while (osize > 0)
                 {
                     totalDownloadedByte = osize + totalDownloadedByte;
@@ -191,7 +191,7 @@ namespace AliV2CR
                     System.Windows.Forms.Application.DoEvents();
                     so.Write(by, 0, osize);
                     so.Flush();
-                    osize = st.Read(by, 0, (int)by.Length);
+                    osize = st.Read(by, 0, by.Length);
                 }
             }
             // Adds a fixed half-second pause before returning.
