@@ -542,10 +542,8 @@ namespace AliV2CR
                 {
                     WindowState = FormWindowState.Maximized;
 
-                    int formWth = this.Width;
-                    int formHgt = this.Height;
-                    int newWth = int.Parse(((decimal)(formWth - pnlMain.Width) / 2).ToString("F0"));
-                    int newHgt = int.Parse(((decimal)(formHgt - pnlMain.Height) / 2).ToString("F0"));
+                    int newWth = int.Parse(((decimal)(this.Width - pnlMain.Width) / 2).ToString("F0"));
+                    int newHgt = int.Parse(((decimal)(this.Height - pnlMain.Height) / 2).ToString("F0"));
 
                     pnlMain.Location = new Point(newWth, newHgt);
                 }
@@ -1034,17 +1032,13 @@ namespace AliV2CR
                 codeTmpAllotNo = codeTmpAllotNo.Substring(0, 8);
             }
 
-            string codeTmpPathNo = payinfo.flow_no;
-
             string codeTmpSingleNo = string.Empty;
 
             for (int i = 1; i <= GParam.RandomNoLen; i++)
             {
                 codeTmpSingleNo += r.Next(10);
             }
-            string codeTmpPart1 = codeTmpAllotNo + payinfo.branch_no + codeTmpPathNo + codeTmpSingleNo;
-
-            return codeTmpPart1;
+            return codeTmpAllotNo + payinfo.branch_no + payinfo.flow_no + codeTmpSingleNo;
         }
 
         /// <summary>
@@ -1088,8 +1082,7 @@ namespace AliV2CR
                             _trade_no = res.trade_no;
                         }
 
-                        decimal tmpReceipt = res.receipt_amount;
-                        _receipt_amount = tmpReceipt.ToString();
+                        _receipt_amount = res.receipt_amount.ToString();
 
                         _buyer_pay_amount = res.buyer_pay_amount.ToString();
 
@@ -1384,8 +1377,7 @@ namespace AliV2CR
 
             string inParaStr = JsonConvert.SerializeObject(inPara, settings);
 
-            string upApiUrl = GParam.ver_api_url;
-            string rstSrvStr = MU.HttpReq(upApiUrl, inParaStr, 10);
+            string rstSrvStr = MU.HttpReq(GParam.ver_api_url, inParaStr, 10);
 
             UpdateOut rstSrv = JsonConvert.DeserializeObject<UpdateOut>(rstSrvStr);
 
@@ -1489,20 +1481,14 @@ namespace AliV2CR
 
         private void ChangeLblMsg(string msg)
         {
-            MethodInvoker invoker = null;
             if (lblUpdateMsg.InvokeRequired)
             {
-                if (invoker == null)
-                {
-                    invoker = new MethodInvoker(
-                        delegate
-                        {
-                            lblUpdateMsg.Text = msg;
-                        }
-                    );
-                }
-
-                Invoke(invoker);
+                Invoke(new MethodInvoker(
+                    delegate
+                    {
+                        lblUpdateMsg.Text = msg;
+                    }
+                ));
             }
             else
             {
@@ -1512,7 +1498,6 @@ namespace AliV2CR
 
         private bool Upgrade_updater()
         {
-            string legID = GParam._updater_app_code;
             string verDefine = "1.0.0.0";
             string upFile = GParam._updaterExeFullName;
 
@@ -1521,8 +1506,6 @@ namespace AliV2CR
                 FileVersionInfo fvi = FileVersionInfo.GetVersionInfo(upFile);
                 verDefine = fvi.FileVersion;
             }
-            
-            string apiUrl = GParam.ver_api_url;
 
             UpdateIn inPara = new UpdateIn();
             inPara.app_code = GParam._updater_app_code;
@@ -1530,17 +1513,15 @@ namespace AliV2CR
 
             string inParaStr = JsonConvert.SerializeObject(inPara);
 
-            string rstStr = MU.HttpReq(apiUrl, inParaStr);
+            string rstStr = MU.HttpReq(GParam.ver_api_url, inParaStr);
 
             UpdateOut rst = JsonConvert.DeserializeObject<UpdateOut>(rstStr);
 
             Version vLoc = new Version(verDefine);
             Version vSvr = new Version(rst.Version);
 
-            string frName = "";
-            string frURL = "";
-            frName = rst.Version;
-            frURL = rst.URL;
+            string frName = rst.Version;
+            string frURL = rst.URL;
 
             GLog.WUpdateLog("[update]接口返回版本:" + frName);
 

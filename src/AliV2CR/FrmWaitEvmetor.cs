@@ -209,7 +209,6 @@ namespace AliV2CR
 
         public PrivaTro.ZalreNoRetInfo QueryCore()
         {
-            string strJson;
             // The auth_code is nulled on the shared _copypay object before it is serialized, so
             // the payment code is not sent with the query. Any later serialization of _copypay in
             // this form also goes without it.
@@ -219,7 +218,7 @@ namespace AliV2CR
                 DefaultValueHandling = DefaultValueHandling.Include
             };
 
-            strJson = JsonConvert.SerializeObject(_copypay, jsonObj);
+            string strJson = JsonConvert.SerializeObject(_copypay, jsonObj);
             string strMainUrl = GParam._zalreNoMainUrl;
             this.QueryRst = string.Empty;
             GLog.WLog("查询交易开始");
@@ -237,8 +236,7 @@ namespace AliV2CR
             {
                 GLog.WLog("通讯耗时超过6秒" + timeInfo);
             }
-            ZalreNoRetInfo retinfo = JsonConvert.DeserializeObject<ZalreNoRetInfo>(this.QueryRst);
-            return retinfo;
+            return JsonConvert.DeserializeObject<ZalreNoRetInfo>(this.QueryRst);
         }
 
         #region  交易处理PAY
@@ -371,8 +369,7 @@ namespace AliV2CR
                             }
                             this.LabelReturnMsg = strrmsg;
                             GLog.WLog("bwTrans_RunWorkerCompleted:" + LabelReturnMsg);
-                            string strLog = strrmsg;
-                            GLog.WLog(strLog);
+                            GLog.WLog(strrmsg);
                             this.Close();
                         }
                     }
@@ -389,12 +386,11 @@ namespace AliV2CR
 
         public string CreateTrans()
         {
-            string strJson;
             var jsonObj = new JsonSerializerSettings
             {
                 DefaultValueHandling = DefaultValueHandling.Include
             };
-            strJson = JsonConvert.SerializeObject(_copypay, jsonObj);
+            string strJson = JsonConvert.SerializeObject(_copypay, jsonObj);
 
             string strMainUrl = GParam._zalreNoMainUrl;
             string strUrl = "http://" + strMainUrl + ":" + GParam._zalreNoPort + "/zalreno/tradepay";
@@ -457,10 +453,9 @@ namespace AliV2CR
                 Exception ex = e.Error;
                 GLog.WLog("查询交易状态时异常:" + MU.GED(ex));
             }
-            var retinfo = _queryretinfo;
             // A definite result has already closed the form, so the flags below are only checked
             // while the trade is still pending or unknown.
-            if (QueryRstProc(retinfo) == true)
+            if (QueryRstProc(_queryretinfo) == true)
             {
                 return;
             }
@@ -506,12 +501,11 @@ namespace AliV2CR
         string _strRefund = "";
         private void bwRefund_DoWork(object sender, DoWorkEventArgs e)
         {
-            string strJson;
             var jsonObj = new JsonSerializerSettings
             {
                 DefaultValueHandling = DefaultValueHandling.Include
             };
-            strJson = JsonConvert.SerializeObject(_copypay, jsonObj);
+            string strJson = JsonConvert.SerializeObject(_copypay, jsonObj);
             string strMainUrl = GParam._zalreNoMainUrl;
             string strUrl = "http://" + strMainUrl + ":" + GParam._zalreNoPort + "/zalreno/traderefund";
             GLog.WLog("退款开始");
@@ -821,7 +815,7 @@ namespace AliV2CR
                 GLog.WLog("删除最后查询单据");
                 IO.File.Delete(GParam.ZalreNoLastQueryOrderIniFname);
             }
-            catch (Exception e)
+            catch (Exception)
             {
 
             }

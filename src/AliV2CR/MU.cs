@@ -33,9 +33,7 @@ namespace AliV2CR
                 stream.Write(bytes, 0, bytes.Length);
             }
             HttpWebResponse response = request.GetResponse() as HttpWebResponse;
-            // This buffer is always replaced by the MemoryStream contents, so its size of 800
-            // never limits the reply.
-            byte[] bytes_Return = new byte[800];
+            byte[] bytes_Return;
             using (Stream stream = response.GetResponseStream())
             {
                 int BufferSize = 1024;
@@ -54,9 +52,7 @@ namespace AliV2CR
                     bytes_Return = ms.ToArray();//转换成byte[]               
                 }
             }
-            string resultStr = Encoding.UTF8.GetString(bytes_Return);
-
-            return resultStr;
+            return Encoding.UTF8.GetString(bytes_Return);
         }
 
 
@@ -81,7 +77,7 @@ namespace AliV2CR
             // A non-2xx status makes GetResponse throw WebException, so callers must handle
             // failures.
             HttpWebResponse response = request.GetResponse() as HttpWebResponse;
-            byte[] bytes_Return = new byte[800];
+            byte[] bytes_Return;
             using (Stream stream = response.GetResponseStream())
             {
                 int BufferSize = 1024;
@@ -98,9 +94,7 @@ namespace AliV2CR
                     bytes_Return = ms.ToArray();//转换成byte[]               
                 }
             }
-            string resultStr = Encoding.UTF8.GetString(bytes_Return);
-
-            return resultStr;
+            return Encoding.UTF8.GetString(bytes_Return);
         }
 
 
@@ -112,8 +106,7 @@ namespace AliV2CR
         {
             // ServiceNotification shows the box on top even with no active form; it has no owner
             // window.
-            DialogResult d = MessageBox.Show(msg, "确定", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1, MessageBoxOptions.ServiceNotification);
-            return d;
+            return MessageBox.Show(msg, "确定", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1, MessageBoxOptions.ServiceNotification);
         }
 
         /// <summary>
@@ -121,8 +114,7 @@ namespace AliV2CR
         /// </summary>
         public static DialogResult ShowOKCancel_top(string msg)
         {
-            DialogResult d = MessageBox.Show(msg, "确定", MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1, MessageBoxOptions.ServiceNotification);
-            return d;
+            return MessageBox.Show(msg, "确定", MessageBoxButtons.OKCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1, MessageBoxOptions.ServiceNotification);
         }
 
         /// <summary>
@@ -130,8 +122,7 @@ namespace AliV2CR
         /// </summary>
         public static DialogResult ShowYesNoCancel_top(string msg)
         {
-            DialogResult d = MessageBox.Show(msg, "确定", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1, MessageBoxOptions.ServiceNotification);
-            return d;
+            return MessageBox.Show(msg, "确定", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1, MessageBoxOptions.ServiceNotification);
         }
 
         /// <summary>
@@ -139,8 +130,7 @@ namespace AliV2CR
         /// </summary>
         public static DialogResult ShowOK_top(string msg)
         {
-            DialogResult d = MessageBox.Show(msg, "确定", MessageBoxButtons.OK, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1, MessageBoxOptions.ServiceNotification);
-            return d;
+            return MessageBox.Show(msg, "确定", MessageBoxButtons.OK, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1, MessageBoxOptions.ServiceNotification);
         }
 
         /// <summary>
@@ -179,13 +169,10 @@ namespace AliV2CR
             using (Stream st = myrp.GetResponseStream())
             using (Stream so = new FileStream(FileFullName, FileMode.Create, FileAccess.Write))
             {
-                long totalBytes = myrp.ContentLength;
-                long totalDownloadedByte = 0;
                 byte[] by = new byte[1024];
                 int osize = st.Read(by, 0, by.Length);
                 while (osize > 0)
                 {
-                    totalDownloadedByte = osize + totalDownloadedByte;
                     // DoEvents keeps the form responsive but lets other UI events run re-entrantly
                     // during the download.
                     System.Windows.Forms.Application.DoEvents();

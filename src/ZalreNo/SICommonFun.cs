@@ -75,7 +75,7 @@ namespace ZalreNo
             try
             {
                 // Parses with the current culture. A null string throws, so it returns false.
-                DateTime dtName = DateTime.Parse(timeValue);
+                DateTime.Parse(timeValue);
                 return true;
             }
             catch

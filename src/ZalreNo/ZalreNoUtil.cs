@@ -30,9 +30,7 @@ namespace ZalreNo
             {
                 rdomNo += rdm.Next(10);
             }
-            string outTradeNo = zalreNoId + dtStr + rdomNo;
-
-            return outTradeNo;
+            return zalreNoId + dtStr + rdomNo;
         }
 
         /// <summary>
