@@ -284,7 +284,7 @@ namespace AliV2CR
 
                 string strRanNoLen = SIIniFile.GetLocalSysParam(GParam.IniSectionName,
                     "random_no_len", "", GParam.InputIniFullName);
-                GParam.RandomNoLen = SIString.TryInt(strRanNoLen, 3);
+                GParam.RandomNoLen = SIString.TryInt(strRanNoLen, GParam.RandomNoLen);
 
                 //客户门店的固定付款码
                 payinfo.auth_code = SIIniFile.GetLocalSysParam(GParam.IniSectionName,

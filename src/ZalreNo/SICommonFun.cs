@@ -150,7 +150,7 @@ namespace ZalreNo
                                 streamWriter = File.Create(fileName);
 
                                 int size = 2048;
-                                byte[] data = new byte[2048];
+                                byte[] data = new byte[size];
                                 while (true)
                                 {
                                     // Copies in 2048-byte chunks until Read returns 0 at the end
