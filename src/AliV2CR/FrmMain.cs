@@ -251,7 +251,7 @@ namespace AliV2CR
                             gdContent = gdreader.ReadToEnd();
                         }
                     }
-                    if (!string.IsNullOrEmpty( gdContent) && !string.IsNullOrEmpty(gdContent))
+                    if (!string.IsNullOrEmpty(gdContent))
                     {
                         try
                         {
