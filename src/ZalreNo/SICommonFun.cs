@@ -115,71 +115,64 @@ namespace ZalreNo
                 s= new ZipInputStream(File.OpenRead(FileToUnZip));
                 while ((theEntry = s.GetNextEntry())!=null)
                 {
-                    try
+                    if (theEntry.Name != string.Empty)
                     {
-                        if (theEntry.Name != string.Empty)
+                        if (theEntry.IsDirectory)
                         {
-                            if (theEntry.IsDirectory)
+                            continue;
+                        }                            
+                        else if (theEntry.IsFile)
+                        {
+                            // Drops everything up to the first backslash, so "pkg\a.dll" lands
+                            // as "a.dll". Forward-slash names keep their path.
+                            int index = theEntry.Name.IndexOf("\\");
+                            string enName = theEntry.Name;
+                            if(index >= 0)
+                            {
+                                enName = theEntry.Name.Substring(index + 1);
+                            }
+                            fileName = Path.GetFullPath(Path.Combine(UnZipFolder, enName));
+                            // Entries that resolve outside the target folder, such as "..\x",
+                            // are skipped.
+                            if (!fileName.StartsWith(baseDir, StringComparison.OrdinalIgnoreCase))
                             {
                                 continue;
-                            }                            
-                            else if (theEntry.IsFile)
-                            {
-                                // Drops everything up to the first backslash, so "pkg\a.dll" lands
-                                // as "a.dll". Forward-slash names keep their path.
-                                int index = theEntry.Name.IndexOf("\\");
-                                string enName = theEntry.Name;
-                                if(index >= 0)
-                                {
-                                    enName = theEntry.Name.Substring(index + 1);
-                                }
-                                fileName = Path.GetFullPath(Path.Combine(UnZipFolder, enName));
-                                // Entries that resolve outside the target folder, such as "..\x",
-                                // are skipped.
-                                if (!fileName.StartsWith(baseDir, StringComparison.OrdinalIgnoreCase))
-                                {
-                                    continue;
-                                }
-                                if (File.Exists(fileName))
-                                {
-                                    // Clears read-only and similar flags so File.Create can
-                                    // overwrite the file.
-                                    File.SetAttributes(fileName, FileAttributes.Normal);
-                                }
-                                Directory.CreateDirectory(Path.GetDirectoryName(fileName));
-                                streamWriter = File.Create(fileName);
-
-                                int size = 2048;
-                                byte[] data = new byte[size];
-                                while (true)
-                                {
-                                    // Copies in 2048-byte chunks until Read returns 0 at the end
-                                    // of the entry.
-                                    size = s.Read(data, 0, data.Length);
-                                    if (size > 0)
-                                    {
-                                        streamWriter.Write(data, 0, size);
-                                    }
-                                    else
-                                    {
-                                        break;
-                                    }
-                                }
-                                streamWriter.Close();
-                                streamWriter = null;
                             }
+                            if (File.Exists(fileName))
+                            {
+                                // Clears read-only and similar flags so File.Create can
+                                // overwrite the file.
+                                File.SetAttributes(fileName, FileAttributes.Normal);
+                            }
+                            Directory.CreateDirectory(Path.GetDirectoryName(fileName));
+                            streamWriter = File.Create(fileName);
+
+                            int size = 2048;
+                            byte[] data = new byte[size];
+                            while (true)
+                            {
+                                // Copies in 2048-byte chunks until Read returns 0 at the end
+                                // of the entry.
+                                size = s.Read(data, 0, data.Length);
+                                if (size > 0)
+                                {
+                                    streamWriter.Write(data, 0, size);
+                                }
+                                else
+                                {
+                                    break;
+                                }
+                            }
+                            streamWriter.Close();
+                            streamWriter = null;
                         }
-                    }
-                    catch (Exception)
-                    {
-                        throw;
                     }
                 }//while end
             }
             catch (Exception ex)
             {
-                // Archive-level errors are rethrown as plain Exception carrying only the message,
-                // so the original type and stack are lost.
+                // Errors of the archive and of its entries are rethrown as plain Exception carrying
+                // only the message, so the original type and stack are lost.
                 throw new Exception(ex.Message);
             }
             finally
