@@ -116,26 +116,17 @@ namespace AliV2CR
             {
                 bwTrans.RunWorkerAsync();
             }
-            else
+            else if (_TradeType == MyTradeType.refund)
             {
-                if (_TradeType == MyTradeType.refund)
-                {
-                    bwRefund.RunWorkerAsync();
-                }
-                else
-                {
-                    if (_TradeType == MyTradeType.precreate)
-                    {
-                        bwPrecreate.RunWorkerAsync();
-                    }
-                    else
-                    {
-                        if (_TradeType == MyTradeType.payquery)
-                        {
-                            bwQuery.RunWorkerAsync();
-                        }
-                    }
-                }
+                bwRefund.RunWorkerAsync();
+            }
+            else if (_TradeType == MyTradeType.precreate)
+            {
+                bwPrecreate.RunWorkerAsync();
+            }
+            else if (_TradeType == MyTradeType.payquery)
+            {
+                bwQuery.RunWorkerAsync();
             }
         }
 
