@@ -11,8 +11,7 @@ namespace AliV2CR
     public class AlipayV2QueryResult
     {
         /// <summary>
-        /// Property name matches the JSON key of the query reply; alipay_trade_query_response's
-        /// shape is defined elsewhere.
+        /// Property name matches the JSON key of the query reply.
         /// </summary>
         public alipay_trade_query_response alipay_trade_query_response { get; set; }
         public string sign { get; set; }

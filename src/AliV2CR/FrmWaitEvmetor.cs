@@ -711,7 +711,8 @@ namespace AliV2CR
                         try
                         {
                             // If the file holds the JSON literal null, the list is null and Add
-                            // throws. The catch below then keeps only the new order.
+                            // throws; so does the Add of the catch below, and the outer catch
+                            // logs it without writing the file.
                             lsthisOrder = JsonConvert.DeserializeObject<List<ZalreNo.history_order>>(strRst);
                             lsthisOrder.Add(hisOrder);
                         }

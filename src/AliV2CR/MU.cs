@@ -162,7 +162,7 @@ namespace AliV2CR
         /// </summary>
         public static void DownLoadFile(string URL, string FileFullName)
         {
-            //打开上次下载的文件或新建文件
+            // The download goes into a new file, which replaces one of the same name.
             HttpWebRequest Myrq = (HttpWebRequest)HttpWebRequest.Create(URL);
             Myrq.Method = "GET";
             using (HttpWebResponse myrp = (HttpWebResponse)Myrq.GetResponse())
